@@ -1,0 +1,4 @@
+namespace Pelvafen
+{
+	public delegate void PropertySpecEventHandler(object sender, PropertySpecEventArgs e);
+}

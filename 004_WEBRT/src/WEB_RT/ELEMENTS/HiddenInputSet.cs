@@ -1,0 +1,39 @@
+using System;
+using System.Web;
+
+namespace Pelvafen.Web
+{
+	public class HiddenInputSet : InputSet
+	{
+		public String Value="";
+		public String Attributes = "";
+
+		public override String InputTag
+		{
+			get 
+			{
+				String s = "";
+				s +=  "<input type='hidden' name='"+this.Name+"' value='"+this.Value+"' "+this.Attributes+">";
+				return s;
+			}
+		}
+		internal override string Receive(HttpRequest req)
+		{
+			if(req[this.Name]==null)
+			{
+				if(this.Compulsary == false)
+				{
+					return "";
+				}
+				return this.ErrorMessage;
+			}
+			this.Value = req[this.Name];
+			if(this.Compulsary)
+			{
+				if(this.Value.ToString() =="") return this.ErrorMessage;
+			}
+			return "";
+		}
+
+	}
+}

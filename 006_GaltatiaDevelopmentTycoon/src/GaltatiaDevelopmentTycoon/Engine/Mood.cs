@@ -1,0 +1,11 @@
+namespace QuameMex.Engine
+{
+    public enum Mood
+    { 
+        VeryHappy,
+        Happy,
+        Satisfied,
+        Demotivated,
+        Angry
+    }
+}
