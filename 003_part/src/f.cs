@@ -1,4 +1,8 @@
 namespace Pelvafen
 {
 	public delegate void PropertySpecEventHandler(object sender, PropertySpecEventArgs e);
+
+	public class PropertySpecEventArgs : System.EventArgs
+	{
+	}
 }

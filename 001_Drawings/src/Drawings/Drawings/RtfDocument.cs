@@ -8,7 +8,7 @@ namespace Pelvafen.Drawings
 	/// <summary>
 	/// Renders a range of rich text onto a graphics object.
 	/// </summary>
-	public class RtfRenderer
+	public class RtfRenderer : RichTextBox
 	{
 		private const double win32Unit=1440;
 		private const int WM_USER=0x0400;
@@ -72,7 +72,7 @@ namespace Pelvafen.Drawings
 			IntPtr lparam = IntPtr.Zero;
 			lparam = Marshal.AllocCoTaskMem(Marshal.SizeOf(fmtRange));
 			Marshal.StructureToPtr(fmtRange, lparam, false);
-			res = SendMessage(IntPtr.Zero, EM_FORMATRANGE, wparam, lparam);
+			res = SendMessage(Handle, EM_FORMATRANGE, wparam, lparam);
 			Marshal.FreeCoTaskMem(lparam);
 			g.ReleaseHdc(hdc);
 

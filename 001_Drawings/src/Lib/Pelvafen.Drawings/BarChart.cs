@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Drawing;
 using System.Drawing.Text;
-using Pelvafen.Lib;
 using System.Collections.Generic;
 using System.Data;
 using System.Drawing.Drawing2D;

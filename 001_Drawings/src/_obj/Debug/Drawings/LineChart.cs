@@ -237,7 +237,7 @@ namespace Pelvafen.Drawings {
 					sf.FormatFlags = StringFormatFlags.DirectionVertical;
 					g.DrawString(label, Font, new SolidBrush(TextColor), pos, (float)(chartRect.Bottom + 3), sf);					
 				} else {
-					var lsize2 = g.MeasureString(label, Font, XAxisLabelScale);
+					var lsize2 = g.MeasureString(label, Font, (int)(XAxisLabelScale / pixelPerX));
 					g.DrawString(label, Font, new SolidBrush(TextColor), new RectangleF(pos-(lsize2.Width/2f), (float)(chartRect.Bottom+3), lsize2.Width, lsize2.Height));
 				}
 				// Reset for next iteration
