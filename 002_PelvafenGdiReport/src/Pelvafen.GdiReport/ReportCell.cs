@@ -56,7 +56,7 @@ namespace Pelvafen.GdiReport
 
 		public IVectorImage VectorImage;
 
-		public ReportCellImageSizeMode ImageSizeMode = ReportCellImageSizeMode.AsIs;
+		public ReportCellImageSizeMode ImageSizeMode = ReportCellImageSizeMode.Actual;
 
 		public ReportCellSizeMode WidthSizeMode = ReportCellSizeMode.Percentage;
 		public float Width = 1;
@@ -965,6 +965,7 @@ namespace Pelvafen.GdiReport
 			//convert the vectorImage to bitmap, and we'll draw it as bitmap in the pdf
 			Bitmap bmp = new Bitmap(getVectorValue(VectorImage.Width), getVectorValue(VectorImage.Height));
 			Graphics g = Graphics.FromImage(bmp);
+			g.ScaleTransform((float)bmp.Width / VectorImage.Width, (float)bmp.Height / VectorImage.Height);
 			VectorImage.DrawToGraphics(g, 0, 0);
 
 			string path = Path.GetTempFileName();

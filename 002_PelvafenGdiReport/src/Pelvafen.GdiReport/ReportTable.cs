@@ -141,8 +141,8 @@ namespace Pelvafen.GdiReport
 	{
 		public ReportRow this[int index]
 		{
-			get { return ((ReportRow)(base[index])); }
-			set { base[index] = value; }
+			get { return ((ReportRow)(List[index])); }
+			set { List[index] = value; }
 		}
 
 		public ReportRowCollection(){}
@@ -150,7 +150,7 @@ namespace Pelvafen.GdiReport
 		public int Add( ReportRow x)  
 		{
 			if (!Contains(x))
-				return base.Add( x );
+				return List.Add( x );
 			else 
 				return Count;
 		}
@@ -168,12 +168,12 @@ namespace Pelvafen.GdiReport
 
 		public int IndexOf( ReportRow x)
 		{
-			return base.IndexOf(x);
+			return List.IndexOf(x);
 		}
 
 		public void Insert( int index, ReportRow x)
 		{
-			base.Insert( index, x);
+			List.Insert( index, x);
 		}
 
 		public new ReportRowEnumerator GetEnumerator()
@@ -183,7 +183,7 @@ namespace Pelvafen.GdiReport
 
 		public void Remove( ReportRow x)
 		{
-			base.Remove(x);
+			List.Remove(x);
 		}
 	}
 

@@ -1,6 +1,5 @@
 #region
 
-using Pelvafen.WinForms.System;
 
 #endregion
 

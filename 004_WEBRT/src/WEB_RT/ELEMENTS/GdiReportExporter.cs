@@ -165,7 +165,7 @@ namespace Pelvafen.Web
 			float absWidth = 0;
 			foreach(ReportCell rptCell in rptRow.Cells)
 			{
-				if(rptCell.WidthSizeMode == ReportCellSizeMode.Relative)
+				if(rptCell.WidthSizeMode == ReportCellSizeMode.Percentage)
 					absWidth += rptCell.Width;
 				else if(rptCell.WidthSizeMode == ReportCellSizeMode.Absolute)
 				{
@@ -185,7 +185,7 @@ namespace Pelvafen.Web
 			foreach(ReportCell rptCell in rptRow.Cells)
 			{
 				float crw = rptCell.Width;
-				if(rptCell.WidthSizeMode == ReportCellSizeMode.Relative)
+				if(rptCell.WidthSizeMode == ReportCellSizeMode.Percentage)
 				{
 					crw = (float)Math.Round(rblWidth * rptCell.Width /  absWidth );
 				}

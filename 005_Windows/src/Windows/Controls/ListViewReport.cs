@@ -56,7 +56,7 @@ namespace Pelvafen.Windows.Controls
 			cell22.Text								= "Printed On : " + DateTime.Now.ToString( "dd MMM yyyy (ddd) hh:mm tt" );
 			cell22.BottomMargin						= 10;
 			cell22.Width							= 250;
-			cell22.WidthSizeMode					= ReportCellSizeMode.FixedSize;
+			cell22.WidthSizeMode					= ReportCellSizeMode.Absolute;
 			cell22.Format.Alignment					= StringAlignment.Far;
 			cell22.SetBorders( 0 );
 

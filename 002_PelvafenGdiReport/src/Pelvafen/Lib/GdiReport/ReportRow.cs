@@ -62,7 +62,7 @@ namespace Pelvafen.GdiReport
 				foreach (ReportCell c in this.Cells) {
 					if (c.WidthSizeMode == ReportCellSizeMode.Percentage) {
 						overallWidthPercentage += c.Width;
-					} else if (c.WidthSizeMode == ReportCellSizeMode.Fixed) {
+					} else if (c.WidthSizeMode == ReportCellSizeMode.Absolute) {
 						remainWidth -= c.Width;
 						if (remainWidth < 0)
 							remainWidth = 0;
