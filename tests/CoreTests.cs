@@ -49,7 +49,7 @@ namespace Tests
 			DateTimeRangeCollection hits = line.Intersect(new DateTimeRange(D(10), D(11)));
 			Assert.Equal(2, hits.Count);
 			// ranges that only touch do not overlap
-			Assert.Equal(0, line.Intersect(new DateTimeRange(D(14), D(20))).Count);
+			Assert.Empty(line.Intersect(new DateTimeRange(D(14), D(20))));
 		}
 
 		[Fact]
