@@ -17,6 +17,7 @@ namespace Examples
 				case "core": CoreExample.Run(); return 0;
 				case "charts": ChartsExample.Run(dir); return 0;
 				case "reports": ReportsExample.Run(dir); return 0;
+				case "controls": ControlsExample.Run(); return 0;
 			}
 			Console.Error.WriteLine("usage: Examples.exe core|charts|reports|controls [output folder]");
 			return 1;
