@@ -37,7 +37,7 @@ namespace QuameMex.Engine {
         public Office Office { get { return office; } }
         public Int32 OfficeCost { get {  
             switch (Office) {
-                case Office.Rent: return 600;
+                case Office.Tiny: return 600;
                 case Office.Small: return 2000;
                 case Office.Medium: return 8000;
                 case Office.Large: return 20000;
@@ -46,7 +46,7 @@ namespace QuameMex.Engine {
         } }
         public Int32 OfficeCapacity { get {  
             switch (Office) {
-                case Office.Rent: return   5;
+                case Office.Tiny: return   5;
                 case Office.Small: return 15;
                 case Office.Medium: return 50;
                 case Office.Large: return 100;
@@ -102,8 +102,8 @@ namespace QuameMex.Engine {
         public void NextMonth(List<String> news) {
             //off day to day left behind, we just move the game with this month interval
             //find the directory where our exe is 
-            string dir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase.Replace("file:///", ""));
-            Save(dir + @"\AutoSave.sav");
+            string dir = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
+            Save(Path.Combine(dir, "AutoSave.sav"));
             Random rgen = new Random();
             if (Employees.Count > 0 && rgen.Next(1, 100) > 50) {
                 //1 in 2 chance that we can complete an in house tool every turn
@@ -339,7 +339,7 @@ namespace QuameMex.Engine {
                             emp.TechnicalSkill = SkillPointAdvancement(rgen, emp.TechnicalSkill);
                         }
                         break;
-                    case Position.Engineer:
+                    case Position.SoftwareEngineer:
                         emp.TechnicalSkill = SkillPointAdvancement(rgen, emp.TechnicalSkill);
                         if (rgen.Next(1, 100) > 50) {
                             emp.ManagementSkill = SkillPointAdvancement(rgen, emp.ManagementSkill);
@@ -451,7 +451,7 @@ namespace QuameMex.Engine {
             Int32 interest = (Int32)Math.Round(0.008333334f * Loan);
             loan += interest;
             Date = Date.AddMonths(1);
-            Save(dir + @"\AutoSave.sav");
+            Save(Path.Combine(dir, "AutoSave.sav"));
         }
 
         /// <summary>
@@ -649,7 +649,7 @@ namespace QuameMex.Engine {
             //some tools could increase his productivity
             result += GetToolsEffect(emp.Position);
             switch (emp.Mood) {
-                case Mood.Ecstatic: result *= 1.2f; break;
+                case Mood.VeryHappy: result *= 1.2f; break;
                 case Mood.Happy: result *= 1.1f; break;
                 case Mood.Satisfied: break;
                 case Mood.Demotivated: result *= 0.8f; break;
@@ -665,7 +665,7 @@ namespace QuameMex.Engine {
         /// <returns></returns>
         public Int32 GetEmployeeMonthlyProduction(Employee emp) {
             Int32 result = 0;
-            if (emp.Position == Position.Engineer) {
+            if (emp.Position == Position.SoftwareEngineer) {
                 result = (Int32)Math.Ceiling(emp.TechnicalSkill * GetEmployeeProductivity(emp));
             }
             return result;
@@ -822,7 +822,7 @@ namespace QuameMex.Engine {
             String err = "";
             Assignment result = GetProjectTechnicalLead(prj);
             if (result == null) {
-                if (emp.Position == Position.Engineer) {
+                if (emp.Position == Position.SoftwareEngineer) {
                     List<Assignment> list1 = GetProjectTechnicalMembers(prj);
                     Boolean alrdy = false;
                     foreach (Assignment asg in list1) {
@@ -879,7 +879,7 @@ namespace QuameMex.Engine {
         /// <returns></returns>
         public Assignment AssignProjectTeamMember(Project prj, Employee emp) {
             String err = "";
-            if (emp.Position == Position.Engineer) {
+            if (emp.Position == Position.SoftwareEngineer) {
                 Assignment tlassignment = GetProjectTechnicalLead(prj);
                 bool ispm = (tlassignment != null) && tlassignment.Employee == emp;
                 if (ispm) {

@@ -1,5 +1,4 @@
 using System;
-using QuameMex.Engine.SavedGameTableAdapters;
 namespace QuameMex.Engine
 {
 	public class Project
