@@ -13,7 +13,9 @@ namespace Tests
 
 		internal static Employee Hire(Company company, Position pos, int skill)
 		{
-			Employee emp = Employee.GetRandomEmployee(random, pos);
+			Employee emp;
+			lock (random)
+				emp = Employee.GetRandomEmployee(random, pos);
 			emp.PeopleSkill = emp.TechnicalSkill = emp.ManagementSkill = skill;
 			emp.Salary = emp.GetExpectedSalary();
 			emp.Tolerence = 60;

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using QuameMex.Engine;
-using Drawing = Pelvafen.Drawings.Drawing;
 
 namespace QuameMex.WinUI
 {
