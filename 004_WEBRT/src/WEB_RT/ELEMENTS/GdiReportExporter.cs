@@ -102,14 +102,14 @@ namespace Pelvafen.Web
 			{
 				String f;
 				lock(random) f = random.Next(99999999).ToString();
-				rptCell.Image.Save(imgAbsPath + "\\" + f + ".jpg", System.Drawing.Imaging.ImageFormat.Jpeg);
+				rptCell.Image.Save(System.IO.Path.Combine(imgAbsPath, f + ".jpg"), System.Drawing.Imaging.ImageFormat.Jpeg);
 				tblCell.Text = "<img src=\"" + imgVirPath + f + ".jpg\" width=" + (w - Math.Ceiling(rptCell.LeftMargin + rptCell.RightMargin + rptCell.LeftBorderWidth + rptCell.RightBorderWidth)) + ">";
 			}
 			else if(rptCell.VectorImage != null)
 			{
 				String f;
 				lock(random) f = random.Next(99999999).ToString();
-				rptCell.SaveVectorImage(w, imgAbsPath + "\\" + f);
+				rptCell.SaveVectorImage(w, System.IO.Path.Combine(imgAbsPath, f));
 				tblCell.Text = "<img src=\"" + (imgVirPath + f) + "\">";
 			}
 			else if(rptCell.Text != "")
