@@ -21,8 +21,6 @@ namespace Pelvafen
 		public static Font ParseFont(string fontToString, FontStyle style)
 		{
 			Match m = Regex.Match(fontToString, @"Name=(?<name>[^,\]]+),\s*Size=(?<size>[^,\]]+)(,\s*Units=(?<units>\d+))?");
-			if(!m.Success)
-				return new Font(fontToString, 8, style);
 			GraphicsUnit unit = m.Groups["units"].Success ? (GraphicsUnit)int.Parse(m.Groups["units"].Value) : GraphicsUnit.Point;
 			return new Font(m.Groups["name"].Value, float.Parse(m.Groups["size"].Value, CultureInfo.InvariantCulture), style, unit);
 		}
@@ -37,8 +35,6 @@ namespace Pelvafen
 		/// </summary>
 		public static int RoundToNearest(int value, int nearest, string mode)
 		{
-			if(nearest == 0)
-				return value;
 			double d = (double)value / nearest;
 			if(mode == "ceil")
 				d = Math.Ceiling(d);
