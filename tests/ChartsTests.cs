@@ -85,6 +85,56 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ThreeStackedBarsEachStandOnTheTopOfTheStack()
+		{
+			BarChart bar = new BarChart();
+			bar.YAxisLabelScale = 0;
+			bar.LegendWidth = 0;
+			BarChartItem item = new BarChartItem("one");
+			Color[] colors = { Color.Blue, Color.Lime, Color.Red };
+			for (int i = 0; i < 3; i++)
+			{
+				BarChartBar b = new BarChartBar("B" + i, colors[i], i > 0, false);
+				bar.Bars.Add(b);
+				item.Values.Add(b, 10 * (i + 1));
+			}
+			bar.Items.Add(item);
+			bar.AssignBarsToItems();
+			Bitmap bmp = Draw(bar, 0, 0);
+			Rectangle all = new Rectangle(0, 0, bmp.Width, bmp.Height);
+			int unit = CountColor(bmp, Color.Blue, all);
+			Assert.True(unit > 100);
+			Assert.InRange(CountColor(bmp, Color.Lime, all), unit * 1.8, unit * 2.2);
+			Assert.InRange(CountColor(bmp, Color.Red, all), unit * 2.8, unit * 3.2);
+		}
+
+		[Fact]
+		public void VerticalTextIsDrawnInsideItsRectangle()
+		{
+			Rectangle yLabel = new Rectangle(2, 30, 10, 140);
+			BarChart bar = Bars(false);
+			bar.YAxisLabel = "Amount";
+			bar.Bars[0].Color = Color.Black;
+			bar.Bars[0].ShowValueOnBar = false;
+			Bitmap plain = Draw(bar, 0, 0);
+			bar.Bars[0].ShowValueOnBar = true;
+			Bitmap bmp = Draw(bar, 0, 0);
+			Rectangle all = new Rectangle(0, 0, bmp.Width, bmp.Height);
+			Assert.True(yLabel.Width * yLabel.Height - CountColor(bmp, Color.White, yLabel) > 20);
+			// the values are written inside the black bars
+			Assert.True(CountColor(plain, Color.Black, all) - CountColor(bmp, Color.Black, all) > 20);
+
+			LineChart line = new LineChart();
+			line.YAxisLabel = "Visitors";
+			LineChartItem li = new LineChartItem("L", Color.Red, 1, 0.5f);
+			li.Points.Add(new Point(0, 1));
+			li.Points.Add(new Point(1, 2));
+			line.Items.Add(li);
+			bmp = Draw(line, 0, 0);
+			Assert.True(yLabel.Width * yLabel.Height - CountColor(bmp, Color.White, yLabel) > 20);
+		}
+
+		[Fact]
 		public void LineChartScalesItsAxesFromThePoints()
 		{
 			LineChart line = new LineChart();
@@ -112,8 +162,15 @@ namespace Tests
 		[Fact]
 		public void ChartsSavedToDataSetLoadBackAsTheSameChart()
 		{
-			PieChart pie = (PieChart)Reload(Pie());
+			PieChart narrow = Pie();
+			narrow.Font = new Font(narrow.Font, FontStyle.Bold);
+			narrow.LegendWidth = 0;
+			narrow.PiePadding = 10;
+			narrow.Width = 150;
+			PieChart pie = (PieChart)Reload(narrow);
 			Assert.Equal("Share", pie.Name);
+			Assert.True(pie.Font.Bold);
+			Assert.Equal(150, pie.Width);
 			PieChartItem b = (PieChartItem)pie.Items[1];
 			Assert.True(b.UseHatchStyle);
 			Assert.Equal(HatchStyle.Cross, b.Style);

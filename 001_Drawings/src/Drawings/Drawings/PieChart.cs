@@ -284,16 +284,16 @@ namespace Pelvafen.Drawings
 			{
 				PieChartData.PieChartRow pcr=(PieChartData.PieChartRow)ds.PieChart.Rows[0];
 				Name=pcr.Name;
-				Width=pcr.Width;
-				Height=pcr.Height;
 				PiePadding=pcr.PiePadding;
 				LegendWidth=pcr.LegendWidth;
+				Width=pcr.Width;
+				Height=pcr.Height;
 				BorderWidth=pcr.BorderWidth;
 				ShadowDepth=pcr.ShadowDepth;
 				ShadowColor=Color.FromArgb(pcr.ShadowColor);
 				BackgroundColor=Color.FromArgb(pcr.BackgroundColor);
 				TextColor=Color.FromArgb(pcr.TextColor);
-				Font=Lib.ParseFont(pcr.Font,Font.Style);
+				Font=Lib.ParseFont(pcr.Font,pcr.FontStyle);
 
 				// items
 				PieChartData.PieChartItemRow[] rows=pcr.GetPieChartItemRows();

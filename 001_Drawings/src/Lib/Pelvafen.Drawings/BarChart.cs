@@ -101,18 +101,18 @@ namespace Pelvafen.Drawings
 					ds.BarChart.Rows[0];
 
 				Name = row.Name;
-				Width = row.Width;
-				Height = row.Height;
 				LegendWidth = row.LegendWidth;
 				BorderWidth = row.BorderWidth;
 				BackgroundColor = Color.FromArgb(row.BackgroundColor);
 				TextColor = Color.FromArgb(row.TextColor);
-				Font = Lib.ParseFont(row.Font, Font.Style);
+				Font = Lib.ParseFont(row.Font, row.FontStyle);
 				YAxisLabel = row.YAxisLabel;
 				XAxisLabel = row.XAxisLabel;
 				YAxisLabelScale = row.YAxisLabelScale;
 				YAxisLabelPadding = row.YAxisLabelPadding;
 				XAxisLabelPadding = row.XAxisLabelPadding;
+				Width = row.Width;
+				Height = row.Height;
 				XAxisLabelVertical = row.XAxisLabelVertical;
 				ShowXAxisGrid = row.ShowXAxisGrid;
 				BarWidth = row.BarWidth;
@@ -340,7 +340,7 @@ namespace Pelvafen.Drawings
 			SizeF yLabelSize = g.MeasureString(this.YAxisLabel, this.Font, CB.Height,
 				yFormat);
 			yFormat.FormatFlags = StringFormatFlags.DirectionVertical;
-			g.DrawString(this.YAxisLabel, this.Font, new SolidBrush(this.TextColor),
+			ChartLib.DrawString(g, this.YAxisLabel, this.Font, new SolidBrush(this.TextColor),
 				new RectangleF(CB.X, CB.Y, yLabelSize.Height, CB.Height),
 				yFormat);
 			yLabelWidth = (int) yLabelSize.Height;
@@ -600,7 +600,7 @@ namespace Pelvafen.Drawings
 							{
 
 
-								g.DrawString(
+								ChartLib.DrawString(g,
 									" " + barvalue.ToString(), //first space is to make a little bit gap between left border and actual value
 									this.Font, new SolidBrush(
 										Lib.GetGrayScaleContrastColor( bar.Color ) ),
@@ -617,7 +617,7 @@ namespace Pelvafen.Drawings
 							if ( bar.ShowValueOnBar )
 							{
 
-								g.DrawString(
+								ChartLib.DrawString(g,
 									" " + barvalue.ToString(), //first space is to make a little bit gap between left border and actual value
 									this.Font, new SolidBrush(
 										Lib.GetGrayScaleContrastColor( bar.Color ) ),
@@ -671,7 +671,7 @@ namespace Pelvafen.Drawings
 							if ( barvalue != 0 && bar.ShowValueOnBar )
 							{
 
-								g.DrawString(
+								ChartLib.DrawString(g,
 									" " + barvalue.ToString(), //first space is to make a little bit gap between left border and actual value
 									this.Font, new SolidBrush(
 										Lib.GetGrayScaleContrastColor( bar.Color ) ),
@@ -688,7 +688,7 @@ namespace Pelvafen.Drawings
 							if ( bar.ShowValueOnBar )
 							{
 
-								g.DrawString(
+								ChartLib.DrawString(g,
 									" " + barvalue.ToString(), //first space is to make a little bit gap between left border and actual value
 									this.Font, new SolidBrush(
 										Lib.GetGrayScaleContrastColor( bar.Color ) ),
@@ -704,14 +704,14 @@ namespace Pelvafen.Drawings
 
 
 
-					prevvalue = barvalue;
+					prevvalue = (bar.StackOnPreviousBar && !positive) ? prevvalue + barvalue : barvalue;
 					positive = false;
 				}
 
 				//X axis labels
 				lastitemx = lastitemx + (int) (0.5f * barwidth);
 
-				g.DrawString(I.Name,
+				ChartLib.DrawString(g, I.Name,
 					this.Font, new SolidBrush(this.TextColor),
 					new RectangleF(
 					xForPos

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Drawing.Text;
 using System.Reflection;
 using System.Data;
@@ -69,6 +71,23 @@ namespace Pelvafen.Drawings
 			{
 				return null;
 			}
+		}
+
+		//libgdiplus does not draw StringFormatFlags.DirectionVertical: a vertical format is drawn as rotated text
+		internal static void DrawString(Graphics g, string s, Font font, Brush brush, RectangleF rect, StringFormat format)
+		{
+			if ( ( format.FormatFlags & StringFormatFlags.DirectionVertical ) == 0 )
+			{
+				g.DrawString(s, font, brush, rect, format);
+				return;
+			}
+			StringFormat flat = (StringFormat) format.Clone();
+			flat.FormatFlags &= ~StringFormatFlags.DirectionVertical;
+			GraphicsState state = g.Save();
+			g.TranslateTransform(rect.Right, rect.Top);
+			g.RotateTransform(90);
+			g.DrawString(s, font, brush, new RectangleF(0, 0, rect.Height, rect.Width), flat);
+			g.Restore(state);
 		}
 
 	}

@@ -101,7 +101,7 @@ namespace Pelvafen.Drawings {
 			sf.Alignment = StringAlignment.Center;
 			var lysize = g.MeasureString(YAxisLabel, Font, mainBounds.Height, sf);
 			sf.FormatFlags = StringFormatFlags.DirectionVertical;
-			g.DrawString(YAxisLabel, Font, new SolidBrush(TextColor), new RectangleF(mainBounds.X, (float)mainBounds.Y, lysize.Height, (float)mainBounds.Height), sf);
+			ChartLib.DrawString(g, YAxisLabel, Font, new SolidBrush(TextColor), new RectangleF(mainBounds.X, (float)mainBounds.Y, lysize.Height, (float)mainBounds.Height), sf);
 			yLabelWidth = (int)lysize.Height;
 				// XAxisLabel
 			sf = new StringFormat();
@@ -235,7 +235,7 @@ namespace Pelvafen.Drawings {
 				if (this.XAxisLabelVertical) {
 					sf = new StringFormat();
 					sf.FormatFlags = StringFormatFlags.DirectionVertical;
-					g.DrawString(label, Font, new SolidBrush(TextColor), pos, (float)(chartRect.Bottom + 3), sf);					
+					ChartLib.DrawString(g, label, Font, new SolidBrush(TextColor), new RectangleF(pos, (float)(chartRect.Bottom + 3), fSize.Height, XAxisLabelPadding), sf);					
 				} else {
 					var lsize2 = g.MeasureString(label, Font, (int)(XAxisLabelScale / pixelPerX));
 					g.DrawString(label, Font, new SolidBrush(TextColor), new RectangleF(pos-(lsize2.Width/2f), (float)(chartRect.Bottom+3), lsize2.Width, lsize2.Height));
@@ -307,19 +307,19 @@ namespace Pelvafen.Drawings {
 				if (ds.LineChart.Rows.Count > 0) {
 					var br = (LineChartData.LineChartRow)ds.LineChart.Rows[0];
 					this.Name = br.Name;
-					this.Width = br.Width;
-					this.Height = br.Height;
 					this.LegendWidth = br.LegendWidth;
 					this.BorderWidth = br.BorderWidth;
 					this.BackgroundColor = Color.FromArgb(br.BackgroundColor);
 					this.TextColor = Color.FromArgb(br.TextColor);
-					this.Font = Lib.ParseFont(br.Font, this.Font.Style);
+					this.Font = Lib.ParseFont(br.Font, br.FontStyle);
 					this.YAxisLabel = br.YAxisLabel;
 					this.XAxisLabel = br.XAxisLabel;
 					this.YAxisLabelScale = br.YAxisLabelScale;
 					this.XAxisLabelScale = br.XAxisLabelScale;
 					this.YAxisLabelPadding = br.YAxisLabelPadding;
 					this.XAxisLabelPadding = br.XAxisLabelPadding;
+					this.Width = br.Width;
+					this.Height = br.Height;
 					this.ShowXAxisGrid = br.ShowXAxisGrid;
 					this.ShowYAxisGrid = br.ShowYAxisGrid;
 
