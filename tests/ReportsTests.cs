@@ -1,4 +1,7 @@
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.Linq;
 using System.Data;
 using System.Drawing;
 using System.IO;
@@ -132,6 +135,95 @@ namespace Tests
 			ReportCell fromSet = new ReportCell(ds);
 			Assert.Equal("Everything", fromSet.Table.Rows[0].Cells[0].Text);
 			Assert.NotNull(fromSet.Table.Rows[2].Cells[0].Table.Rows[2].Cells[0].Group);
+
+			// a template row bound to the table's columns by Name
+			ReportRow template = new ReportRow();
+			ReportCell salary = new ReportCell();
+			salary.Name = "Salary";
+			template.Cells.Add(salary);
+			ReportGroup bound = new ReportGroup(Staff(2), template);
+			Assert.Equal("Salary", bound.Header.Table.Rows[0].Cells[0].Text);
+			Assert.Equal("1002", bound.Content.Table.Rows[1].Cells[0].Text);
+		}
+
+		// heights of the runs of rows with ink inside the content area
+		static List<int> TextBands(Bitmap bmp)
+		{
+			List<int> bands = new List<int>();
+			int run = 0;
+			for (int y = 50; y <= 250; y++)
+			{
+				bool ink = false;
+				for (int x = 50; x < 350 && !ink && y < 250; x++)
+					ink = bmp.GetPixel(x, y).R < 160;
+				if (ink)
+					run++;
+				else if (run > 0)
+				{
+					bands.Add(run);
+					run = 0;
+				}
+			}
+			return bands;
+		}
+
+		// pdftotext's word boxes: page, text, top, bottom
+		static List<(int page, string text, double top, double bottom)> PdfWords(string pdf)
+		{
+			ProcessStartInfo psi = new ProcessStartInfo("pdftotext", "-bbox \"" + pdf + "\" -");
+			psi.UseShellExecute = false;
+			psi.RedirectStandardOutput = true;
+			string html = Process.Start(psi).StandardOutput.ReadToEnd();
+			var words = new List<(int, string, double, double)>();
+			int page = 0;
+			foreach (Match m in Regex.Matches(html, @"<page |<word xMin=""[\d.]+"" yMin=""([\d.]+)"" xMax=""[\d.]+"" yMax=""([\d.]+)"">([^<]*)</word>"))
+			{
+				if (m.Value == "<page ")
+					page++;
+				else
+					words.Add((page, m.Groups[3].Value, double.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), double.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture)));
+			}
+			return words;
+		}
+
+		static string WritePdf(Report rpt)
+		{
+			pdfDocument pdf = new pdfDocument("t", "a");
+			using (Bitmap b = new Bitmap(1, 1))
+			using (Graphics g = Graphics.FromImage(b))
+			{
+				bool more = true;
+				for (int pages = 0; more && pages < 20; pages++)
+					more = rpt.DrawToPDF(pdf.addPage(288, 216), g, 100, PageInfo(), pdf, true);
+			}
+			string path = Path.GetTempFileName();
+			pdf.createPDF(path);
+			return path;
+		}
+
+		[Fact]
+		public void LongTextKeepsEveryLineOnceAcrossPages()
+		{
+			Report rpt = new Report();
+			rpt.InsertPageNumber = false;
+			for (int i = 1; i <= 60; i++)
+				rpt.Content.Text += "line " + i + "\n";
+			List<int> bands = new List<int>();
+			foreach (Bitmap page in Pages(rpt))
+				bands.AddRange(TextBands(page));
+			// every line is drawn whole: no band cut short at a page break
+			Assert.Equal(60, bands.Count);
+			Assert.Equal(bands.Max(), bands.Min());
+
+			rpt.ResetStates();
+			string path = WritePdf(rpt);
+			var numbers = PdfWords(path).Where(w => w.text != "line").ToList();
+			File.Delete(path);
+			Assert.Equal(Enumerable.Range(1, 60).Select(i => i.ToString()), numbers.Select(w => w.text));
+			for (int i = 1; i < numbers.Count; i++)
+				if (numbers[i].page == numbers[i - 1].page)
+					// two lines of one cell do not overlap: a line apart, 7 pt text
+					Assert.True(numbers[i].top - numbers[i - 1].top >= 6, numbers[i - 1].top + " " + numbers[i].top);
 		}
 
 		[Fact]
@@ -139,22 +231,11 @@ namespace Tests
 		{
 			Report rpt = new Report();
 			rpt.Content = new ReportCell(Staff(40));
-			pdfDocument pdf = new pdfDocument("t", "a");
-			int pages = 0;
-			using (Bitmap b = new Bitmap(1, 1))
-			using (Graphics g = Graphics.FromImage(b))
-			{
-				bool more = true;
-				while (more && pages < 20)
-				{
-					pages++;
-					more = rpt.DrawToPDF(pdf.addPage(288, 216), g, 100, PageInfo(), pdf, true);
-				}
-			}
-			string path = Path.GetTempFileName();
-			pdf.createPDF(path);
+			string path = WritePdf(rpt);
 			string text = File.ReadAllText(path);
 			File.Delete(path);
+			rpt.ResetStates();
+			int pages = Pages(rpt).Count;
 			Assert.StartsWith("%PDF", text);
 			Assert.True(pages > 1);
 			Assert.Equal(pages, Regex.Matches(text, @"/Type\s*/Page\b").Count);

@@ -45,7 +45,7 @@ namespace Pelvafen.GdiReport
 
 		public Image Image;
 
-		internal string Name = "";
+		public string Name = "";
 
 		public string Rtf = "";
 
@@ -795,8 +795,11 @@ namespace Pelvafen.GdiReport
 						return commands;
 					}
 
-					g.MeasureString(drawText, Font, new SizeF(rect.Width-LeftMargin-RightMargin, rect.Height-TopMargin-BottomMargin), Format, out chars, out lines);
+					StringFormat lineLimit = (StringFormat)Format.Clone();
+					lineLimit.FormatFlags |= StringFormatFlags.LineLimit;
+					g.MeasureString(drawText, Font, new SizeF(rect.Width-LeftMargin-RightMargin, rect.Height-TopMargin-BottomMargin), lineLimit, out chars, out lines);
 					lastPrintChar += chars;
+					drawText = drawText.Substring(0, chars);
 
 					hasMorePages = true;
 				}

@@ -34,7 +34,7 @@ namespace Pelvafen.GdiReport
 			string name = Path.GetTempFileName();
 			bmp.Save(name + ".bmp");
 			pdfDoc.addImageReference(name + ".bmp", name);
-			pg.addImage(pdfDoc.getImageReference(name),this.getVectorValue(this.DestRectangle.X), this.getVectorValue(rptPgInfo.PageSize.Height - (this.DestRectangle.Y + this.Image.Height)));
+			pg.addImage(pdfDoc.getImageReference(name),this.getVectorValue(this.DestRectangle.X), this.getVectorValue(rptPgInfo.PageSize.Height - (this.DestRectangle.Y + this.SrcRectangle.Height)));
 			File.Delete(name + ".bmp");
 			File.Delete(name);
 		}

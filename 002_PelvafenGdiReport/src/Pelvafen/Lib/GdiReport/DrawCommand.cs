@@ -178,12 +178,12 @@ namespace Pelvafen.GdiReport
 				txt = "n";
 			}
 			SizeF size = g.MeasureString(txt, Font);
-			return getVectorValue(size.Height - (float)additionalPix);
+			return (int)(size.Height - additionalPix);
 		}
 
 		private int getPointY(Graphics g) {
 			SizeF size = g.MeasureString(this.Text, Font);
-			return getVectorValue(size.Height - (float)additionalPix);
+			return (int)(size.Height - additionalPix);
 		}
 
 	}
