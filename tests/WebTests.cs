@@ -149,6 +149,7 @@ namespace Tests
 			Assert.Equal(5, time.Value.Minute);
 			Assert.Equal(4.5, quantity.Value);
 			Assert.Equal("other missing<br>", form.ErrorMessage);
+			Assert.Contains("when=10 Dec 2026 (Thu) 01:30 PM&", form.QueryString);
 
 			Assert.Contains("var when_ID = new PELVAFENLib_DateTimePicker('when_ID','when_Name');", when.InputTag);
 			Assert.Contains("when_ID.SelectedDate = new Date(2026,11,10,13,30,0,0);", when.InputTag);
@@ -166,8 +167,10 @@ namespace Tests
 				action.Buttons.Add(new ButtonsInputSet.Button("Save", "save", ""));
 				action.Buttons.Add(new ButtonsInputSet.Button("Close", "close", ""));
 				Add(f, new SubmitResetCancelInputSet(), "submit", false);
+				Add(f, new ButtonsInputSet(), "unpressed", false).Buttons.Add(new ButtonsInputSet.Button("Go", "go", ""));
 			});
 			Assert.Equal("close", action.Value);
+			Assert.Equal("", form.ErrorMessage);
 			Assert.Contains("<input type='submit' name='save' value='Save' >", action.InputTag);
 			Assert.Contains("<input type='reset' value='Reset' >", form.GetInput("submit").InputTag);
 		}

@@ -56,7 +56,9 @@ namespace Pelvafen.Web
 					return "";
 				}
 			}
-			return this.ErrorMessage;
+			if(this.Compulsary)
+				return this.ErrorMessage;
+			return "";
 		}
 	}
 }

@@ -58,11 +58,12 @@ PELVAFENLib_DateTimePicker.prototype.Write = function () {
 	document.write(html);
 };
 
-PELVAFENLib_DateTimePicker.prototype.Text = function () {
+// the text shown; full: date and time whatever is shown, the text that the server parses
+PELVAFENLib_DateTimePicker.prototype.Text = function (full) {
 	var d = this.SelectedDate, text = "";
-	if (this.ShowDate)
+	if (this.ShowDate || full)
 		text = PELVAFENLib_Pad(d.getDate()) + " " + PELVAFENLib_Months[d.getMonth()] + " " + d.getFullYear() + " (" + PELVAFENLib_Days[d.getDay()] + ")";
-	if (this.ShowTime) {
+	if (this.ShowTime || full) {
 		var h = d.getHours() % 12;
 		text += " " + PELVAFENLib_Pad(h == 0 ? 12 : h) + ":" + PELVAFENLib_Pad(d.getMinutes()) + " " + (d.getHours() < 12 ? "AM" : "PM");
 	}
@@ -71,7 +72,7 @@ PELVAFENLib_DateTimePicker.prototype.Text = function () {
 
 PELVAFENLib_DateTimePicker.prototype.RefreshCalender = function () {
 	var id = this.ID, d = this.SelectedDate, now = new Date();
-	document.getElementById(id + "_Value").value = this.Text();
+	document.getElementById(id + "_Value").value = this.Text(true);
 	document.getElementById(id + "_Display").value = this.Text();
 	var html = "<table><tr><td colspan='7' class='" + this.CalenderHeaderTDClass + "'>"
 		+ "<select class='" + this.MonthDropDownListClass + "' onchange=\"" + id + ".SetPart('Month', this.value);\">"
