@@ -98,6 +98,10 @@ namespace Tests
 			form.RefreshAll();
 			Find<ListBox>(form, "lstCandidates").SelectedIndex = 0;
 			Click("btnHire");
+			// the candidate's details fit inside the Hiring tab
+			Control column = Find<Button>(form, "btnHire").Parent;
+			EmployeeDetails details = column.Controls.OfType<EmployeeDetails>().Single();
+			Assert.True(details.Bounds.Right + details.Margin.Right <= column.ClientSize.Width, details.Bounds.Right + " in " + column.ClientSize.Width);
 			Assert.Contains(candidate, Company.Employees);
 			Assert.DoesNotContain(candidate, Company.Candidates);
 		}

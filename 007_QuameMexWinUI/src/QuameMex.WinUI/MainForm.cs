@@ -44,7 +44,7 @@ namespace QuameMex.WinUI
 		public MainForm()
 		{
 			Text = "QuameMex Development Tycoon";
-			ClientSize = new Size(900, 620);
+			ClientSize = new Size(940, 620);
 			Font = new Font("Tahoma", 11F, FontStyle.Regular, GraphicsUnit.Pixel);
 
 			tabs.Dock = DockStyle.Fill;
