@@ -153,6 +153,7 @@ namespace Tests
 			int run = 0;
 			for (int y = 50; y <= 250; y++)
 			{
+				// row 250, below the content area, ends the last band
 				bool ink = false;
 				for (int x = 50; x < 350 && !ink && y < 250; x++)
 					ink = bmp.GetPixel(x, y).R < 160;
