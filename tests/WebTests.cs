@@ -1,7 +1,10 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
+using System.Threading;
 using System.Web;
+using System.Web.Hosting;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Pelvafen.Drawings;
@@ -33,6 +36,25 @@ namespace Tests
 			return output.ToString();
 		}
 
+		// a multipart/form-data post, as a browser sends a form with a file field
+		class MultipartRequest : SimpleWorkerRequest
+		{
+			readonly byte[] body;
+
+			public MultipartRequest(string query, string body) : base("/", Path.GetTempPath(), "Default.aspx", query, new StringWriter())
+			{
+				this.body = System.Text.Encoding.ASCII.GetBytes(body.Replace("\n", "\r\n"));
+			}
+
+			public override string GetHttpVerbName() { return "POST"; }
+			public override string GetKnownRequestHeader(int index)
+			{
+				return index == HeaderContentType ? "multipart/form-data; boundary=XX" : index == HeaderContentLength ? body.Length.ToString() : null;
+			}
+			public override byte[] GetPreloadedEntityBody() { return body; }
+			public override bool IsEntireEntityBodyIsPreloaded() { return true; }
+		}
+
 		static T Add<T>(FormSet form, T input, string name, bool compulsory) where T : InputSet
 		{
 			input.Name = name;
@@ -42,7 +64,7 @@ namespace Tests
 			return input;
 		}
 
-		static FormSet Submit(string query, Action<FormSet> build)
+		static FormSet Submit(string query, Action<FormSet> build, string multipartBody = null)
 		{
 			FormSet form = null;
 			TestPage page = new TestPage();
@@ -52,7 +74,10 @@ namespace Tests
 				build(form);
 				Assert.True(form.Submitted);
 			};
-			Run(page, "FormSet_Submitted=1&" + query);
+			if (multipartBody == null)
+				Run(page, "FormSet_Submitted=1&" + query);
+			else
+				page.ProcessRequest(new HttpContext(new MultipartRequest("FormSet_Submitted=1&" + query, multipartBody)));
 			return form;
 		}
 
@@ -89,6 +114,24 @@ namespace Tests
 			Assert.Contains("<textarea name='notes' ></textarea>", html);
 			Assert.Contains("<input type='file' name='upload' >", html);
 			Assert.EndsWith("</table></form>", html);
+
+			// posted quotes and ampersands come back as the same text, in the page and in the query string
+			form = Submit("name=" + HttpUtility.UrlEncode("O'Brien & Co") + "&hidden=4'2&notes=" + HttpUtility.UrlEncode("a < b & c"), f =>
+			{
+				name = Add(f, new TextInputSet(), "name", true);
+				hidden = Add(f, new HiddenInputSet(), "hidden", false);
+				Add(f, new MultiLineTextInputSet(), "notes", true);
+			});
+			Assert.Equal("O'Brien & Co", name.Value);
+			Assert.Contains("<input type='text' name='name' value='O&#39;Brien &amp; Co' >", form.Html);
+			Assert.Contains("<input type='hidden' name='hidden' value='4&#39;2' >", form.Html);
+			Assert.Contains("<textarea name='notes' >a &lt; b &amp; c</textarea>", form.Html);
+			Assert.Equal("name=O%27Brien+%26+Co&hidden=4%272&notes=a+%3c+b+%26+c", form.QueryString);
+
+			// a file field left empty posts an entry without a file name: a compulsory one complains
+			form = Submit("", f => Add(f, new FileInputSet(), "upload", true),
+				"--XX\nContent-Disposition: form-data; name=\"upload\"; filename=\"\"\nContent-Type: application/octet-stream\n\n\n--XX--\n");
+			Assert.Equal("upload missing<br>", form.ErrorMessage);
 		}
 
 		[Fact]
@@ -149,12 +192,34 @@ namespace Tests
 			Assert.Equal(5, time.Value.Minute);
 			Assert.Equal(4.5, quantity.Value);
 			Assert.Equal("other missing<br>", form.ErrorMessage);
-			Assert.Contains("when=10 Dec 2026 (Thu) 01:30 PM&", form.QueryString);
+			Assert.Contains("when=10+Dec+2026+(Thu)+01%3a30+PM&", form.QueryString);
 
 			Assert.Contains("var when_ID = new PELVAFENLib_DateTimePicker('when_ID','when_Name');", when.InputTag);
 			Assert.Contains("when_ID.SelectedDate = new Date(2026,11,10,13,30,0,0);", when.InputTag);
 			Assert.Contains("var quantity_ID = new PELVAFENLib_NumericUpDown('quantity_ID','quantity');quantity_ID.Value = 4.5;", quantity.InputTag);
 			Assert.Contains("<option value='1' selected>01</option>", time.InputTag);
+
+			// a number the visitor mistyped is an error, not a failed request; optional and left empty, none
+			form = Submit("quantity=abc&spare=", f =>
+			{
+				quantity = Add(f, new NumericInputSet(), "quantity", false);
+				Add(f, new NumericInputSet(), "spare", false);
+			});
+			Assert.Equal("quantity missing<br>", form.ErrorMessage);
+
+			// under a culture with a decimal comma, the script gets and posts back decimal points
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+			Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				form = Submit("quantity=1.50", f => quantity = Add(f, new NumericInputSet { Increment = 0.5 }, "quantity", true));
+				Assert.Equal(1.5, quantity.Value);
+				Assert.Contains("quantity_ID.Value = 1.5;quantity_ID.Min = 0;quantity_ID.Max = 100;quantity_ID.Increment = 0.5;", quantity.InputTag);
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = culture;
+			}
 		}
 
 		[Fact]

@@ -140,7 +140,7 @@ namespace Pelvafen.Web
 					{
 						if(return1!="")
 							return1+="&";
-						return1+=inputSet.Name+"="+page.Request[inputSet.FieldName];
+						return1+=inputSet.Name+"="+HttpUtility.UrlEncode(page.Request[inputSet.FieldName]);
 					}
 				}
 				return return1;

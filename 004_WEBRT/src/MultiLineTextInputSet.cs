@@ -10,7 +10,7 @@ namespace Pelvafen.Web
 			get
 			{
 				string html = "";
-				html = html+"<textarea name='"+Name+"' "+Attributes+">"+Value+"</textarea>";
+				html = html+"<textarea name='"+Name+"' "+Attributes+">"+HttpUtility.HtmlEncode(Value)+"</textarea>";
 				return html;
 			}
 		}

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Web;
 
 using Pelvafen.Drawings;
@@ -14,10 +15,10 @@ namespace Pelvafen.Web {
 				outString = outString + "<table cellspacing=0 cellpadding=0 border=0>" +
 				"<tr><td>" + Header2 + "</td><td>" +
 				"<script language=JavaScript>\n" +
-				"var " + id + " = new PELVAFENLib_NumericUpDown('" + id + "','" + Name + "');" + id + ".Value = " + Value + ";" +
-				id + ".Min = " + MinValue + ";" +
-				id + ".Max = " + MaxValue + ";" +
-				id + ".Increment = " + Increment + ";" +
+				"var " + id + " = new PELVAFENLib_NumericUpDown('" + id + "','" + Name + "');" + id + ".Value = " + Value.ToString(CultureInfo.InvariantCulture) + ";" +
+				id + ".Min = " + MinValue.ToString(CultureInfo.InvariantCulture) + ";" +
+				id + ".Max = " + MaxValue.ToString(CultureInfo.InvariantCulture) + ";" +
+				id + ".Increment = " + Increment.ToString(CultureInfo.InvariantCulture) + ";" +
 				id + ".DecimalPoint = " + DecimalPoint + ";" +
 				id + ".TextboxClass = '" + TextboxClass + "';" +
 				id + ".UpBtnClass = '" + UpBtnClass + "';" +
@@ -36,7 +37,10 @@ namespace Pelvafen.Web {
 				if(this.Compulsary) return ErrorMessage;
 				else return "";
 			}
-			Value = double.Parse(req[Name]);
+			double value;
+			if(!double.TryParse(req[Name], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value))
+				return (this.Compulsary || req[Name].Trim() != "") ? ErrorMessage : "";
+			Value = value;
 			if(this.Compulsary && Value.ToString() == "") return ErrorMessage;
 			return "";
 		}

@@ -23,7 +23,7 @@ namespace Pelvafen.Web
 		}
 		internal override string Receive(HttpRequest req)
 		{
-			if(req.Files[this.Name]==null)
+			if(req.Files[this.Name]==null || req.Files[this.Name].FileName=="")
 			{
 				if(this.Compulsary == false)
 				{

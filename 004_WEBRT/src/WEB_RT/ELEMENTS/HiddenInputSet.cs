@@ -13,7 +13,7 @@ namespace Pelvafen.Web
 			get 
 			{
 				String s = "";
-				s +=  "<input type='hidden' name='"+this.Name+"' value='"+this.Value+"' "+this.Attributes+">";
+				s +=  "<input type='hidden' name='"+this.Name+"' value='"+HttpUtility.HtmlAttributeEncode(this.Value)+"' "+this.Attributes+">";
 				return s;
 			}
 		}

@@ -14,7 +14,7 @@ namespace Pelvafen.Web
 			get 
 			{
 				String s = "";
-				s +=  "<input type='"+(this.HideText?"password":"text")+"' name='"+this.Name+"' value='"+this.Value+"' "+this.Attributes+">";
+				s +=  "<input type='"+(this.HideText?"password":"text")+"' name='"+this.Name+"' value='"+HttpUtility.HtmlAttributeEncode(this.Value)+"' "+this.Attributes+">";
 				return s;
 			}
 		}
