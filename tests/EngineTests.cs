@@ -227,6 +227,30 @@ namespace Tests
 			Assert.Equal(company.Products[0].RetailPrice, loaded.Products[0].RetailPrice);
 			// IDs made after a load are new ones
 			Assert.True(new Employee().ID > loaded.Employees.Max(e => e.ID));
+
+			// a product's buyers become clients, and a salesman who has left stays on the projects he sold
+			Company seller = new Company();
+			Employee leaver = Hire(seller, Position.SalesRepresentative, 99);
+			leaver.Productivity = 1;
+			Product product = Product.GetRandomProduct(random, seller.Products);
+			product.Demand = 1;
+			product.Development.PeopleSkillRequirements = 60;
+			product.Development.TechnicalSkillRequirements = 40;
+			product.Development.Completed = product.Development.Production;
+			seller.Products.Add(product);
+			seller.NextMonth(new List<string>());
+			seller.FireEmployee(leaver);
+			Assert.Equal(5, seller.Projects.Count);
+			seller.Save(path);
+			loaded = new Company();
+			loaded.Load(path);
+			File.Delete(path);
+			Assert.Equal(seller.Projects.Select(p => p.Client.Name + p.Salesman.Name), loaded.Projects.Select(p => p.Client.Name + p.Salesman.Name));
+			Assert.All(loaded.Projects, p => Assert.Equal(leaver.Name, p.Salesman.Name));
+			Assert.All(loaded.Clients, c => Assert.InRange(c.Difficulty, 0.01f, 0.7f));
+			// selling needs half the product's own technical and management skills
+			Assert.Equal(20, loaded.Projects[0].TechnicalSkillRequirements);
+			Assert.Equal((int)Math.Round(0.5f * product.Development.ManagementSkillRequirements), loaded.Projects[0].ManagementSkillRequirements);
 		}
 
 		[Fact]

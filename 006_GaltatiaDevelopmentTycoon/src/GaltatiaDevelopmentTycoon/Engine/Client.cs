@@ -50,7 +50,7 @@ namespace QuameMex.Engine
                 min = 500;
                 max = 700;
             }
-            client.Difficulty = (int)Math.Round(random.Next(min, max) /1000.0f);
+            client.Difficulty = random.Next(min, max) /1000.0f;
             return client;
         }
         private static string GetRandomClientName(Random random)

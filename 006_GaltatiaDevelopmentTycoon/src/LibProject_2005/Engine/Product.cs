@@ -18,7 +18,7 @@ namespace QuameMex.Engine
 			Project p = new Project();
 			p.Name = "Imp: " + Name;
 			p.PeopleSkillRequirements = Development.PeopleSkillRequirements;
-			p.TechnicalSkillRequirements = (int)Math.Round(0.5f * Development.PeopleSkillRequirements);
+			p.TechnicalSkillRequirements = (int)Math.Round(0.5f * Development.TechnicalSkillRequirements);
 			p.ManagementSkillRequirements = (int)Math.Round(0.5f * Development.ManagementSkillRequirements);
 			p.Production = (int)Math.Round(0.03f * Development.Production);
 			p.DeadLine = dt.AddMonths( (int)Math.Ceiling(0.025f * p.Production) );

@@ -221,6 +221,10 @@ namespace QuameMex.Engine {
                                         exclient = Client.GetRandomClient(rgen);
                                     }
                                     newproject.Client = exclient;
+                                    if (!Clients.Contains(exclient)) {
+                                        //the buyer becomes a client, as a lead's client does when accepted
+                                        Clients.Add(exclient);
+                                    }
                                     Projects.Add(newproject);
                                     solds++;
                                 }
@@ -1042,6 +1046,16 @@ namespace QuameMex.Engine {
                 emp.Save(empr);
                 ds.Employee.Rows.Add(empr);
             }
+            List<Project> sold = new List<Project>(Projects);
+            sold.AddRange(Leads);
+            foreach (Project prj in sold) {
+                if (ds.Employee.Select("ID=" + prj.Salesman.ID).Length == 0) {
+                    //a salesman who has left still earns the commission on the projects he found
+                    SavedGame.EmployeeRow empr = ds.Employee.NewEmployeeRow();
+                    prj.Salesman.Save(empr);
+                    ds.Employee.Rows.Add(empr);
+                }
+            }
             System.Xml.XmlWriterSettings xws = new System.Xml.XmlWriterSettings();
             xws.Indent = false;
             xws.NewLineHandling = System.Xml.NewLineHandling.None;
@@ -1111,6 +1125,12 @@ namespace QuameMex.Engine {
                         break;
                     }
                 }
+                if (prj.Salesman.ID != denr.SalesmanID) {
+                    SavedGame.EmployeeRow[] empr1 = (SavedGame.EmployeeRow[])ds.Employee.Select("ID=" + denr.SalesmanID);
+                    if (empr1.Length > 0) {
+                        prj.Salesman.Load(empr1[0]);
+                    }
+                }
                 SavedGame.ClientRow[] cnr1 = (SavedGame.ClientRow[])ds.Client.Select("ID=" + denr.ClientID);
                 if (cnr1.Length > 0) {
                     SavedGame.ClientRow cnr = cnr1[0];
@@ -1129,6 +1149,12 @@ namespace QuameMex.Engine {
                     if (emp.ID == pnr.SalesmanID) {
                         prj.Salesman = emp;
                         break;
+                    }
+                }
+                if (prj.Salesman.ID != pnr.SalesmanID) {
+                    SavedGame.EmployeeRow[] empr1 = (SavedGame.EmployeeRow[])ds.Employee.Select("ID=" + pnr.SalesmanID);
+                    if (empr1.Length > 0) {
+                        prj.Salesman.Load(empr1[0]);
                     }
                 }
                 foreach (Client cn in Clients) {
