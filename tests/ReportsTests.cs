@@ -303,6 +303,19 @@ namespace Tests
 			Assert.Equal(Color.Blue.ToArgb(), page.GetPixel(180, y).ToArgb());
 			Assert.Equal(Color.Green.ToArgb(), page.GetPixel(220, y).ToArgb());
 			Assert.Equal(Color.Green.ToArgb(), page.GetPixel(340, y).ToArgb());
+
+			// a bottom border extended to the right runs on to the row's edge; the right border does not
+			ReportCell extended = Cell("extended", Color.White);
+			extended.WidthSizeMode = ReportCellSizeMode.Absolute;
+			extended.Width = 100;
+			extended.ExtendBordersToRight = true;
+			extended.BottomBorderWidth = 2;
+			extended.BottomBorderColor = Color.Purple;
+			extended.RightBorderWidth = 2;
+			extended.RightBorderColor = Color.Orange;
+			page = Pages(Rows(extended))[0];
+			Assert.Contains(Enumerable.Range(0, 300), row => page.GetPixel(340, row).ToArgb() == Color.Purple.ToArgb());
+			Assert.DoesNotContain(Enumerable.Range(0, 300), row => page.GetPixel(340, row).ToArgb() == Color.Orange.ToArgb());
 		}
 
 		[Fact]

@@ -94,6 +94,7 @@ namespace Pelvafen.GdiReport
 				if (File.Exists(@"c:\Windows\Fonts\" + fontFileName)) {
 					fontRefName = Font.Name;
 					if (Font.Bold) fontRefName += " Bold";
+					if (Font.Italic) fontRefName += " Italic";
 					pdfDoc.addTrueTypeFont(@"c:\Windows\Fonts\" + fontFileName, fontRefName);
 				} else {
 					fontRefName = "Helvetica";

@@ -155,10 +155,10 @@ namespace Pelvafen.GdiReport
 							commands.Add(cmd);
 						}
 
-						if (c.RightBorderWidth > 0 && c.RightBorderColor != Color.Transparent) {
+						if (c.BottomBorderWidth > 0 && c.BottomBorderColor != Color.Transparent) {
 							DrawLineCommand cmd = new DrawLineCommand();
-							cmd.Color = c.RightBorderColor;
-							cmd.Width = c.RightBorderWidth;
+							cmd.Color = c.BottomBorderColor;
+							cmd.Width = c.BottomBorderWidth;
 							cmd.Point1 = new PointF(curX, nextRect.Y);
 							cmd.Point2 = new PointF(nextRect.X + nextRect.Width, nextRect.Y);
 							commands.Add(cmd);
