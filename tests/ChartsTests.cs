@@ -106,6 +106,22 @@ namespace Tests
 			Assert.True(unit > 100);
 			Assert.InRange(CountColor(bmp, Color.Lime, all), unit * 1.8, unit * 2.2);
 			Assert.InRange(CountColor(bmp, Color.Red, all), unit * 2.8, unit * 3.2);
+
+			// a stacked bar of the other sign starts a column of its own from the zero line
+			bar.Items.Clear();
+			item = new BarChartItem("mixed");
+			item.Values.Add(bar.Bars[0], -20);
+			item.Values.Add(bar.Bars[1], 30);
+			item.Values.Add(bar.Bars[2], -10);
+			bar.Items.Add(item);
+			bmp = Draw(bar, 0, 0);
+			int zero = 0;
+			while (CountColor(bmp, Color.Blue, new Rectangle(0, zero, bmp.Width, 1)) == 0)
+				zero++;
+			Assert.True(CountColor(bmp, Color.Lime, all) > 100);
+			Assert.Equal(0, CountColor(bmp, Color.Lime, new Rectangle(0, zero + 2, bmp.Width, bmp.Height - zero - 2)));
+			Assert.True(CountColor(bmp, Color.Red, all) > 30);
+			Assert.Equal(0, CountColor(bmp, Color.Red, new Rectangle(0, 0, bmp.Width, zero - 2)));
 		}
 
 		[Fact]

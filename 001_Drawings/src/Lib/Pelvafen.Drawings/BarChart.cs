@@ -393,7 +393,8 @@ namespace Pelvafen.Drawings
 				foreach ( BarChartBar bar in Bars )
 				{
 
-					if ( bar.StackOnPreviousBar )
+					//a stacked bar of the other sign starts a column of its own, as it is drawn
+					if ( bar.StackOnPreviousBar && ( tmax > 0 ) == ( (int) I.Values[bar] > 0 ) )
 					{
 						tmax += (int) I.Values[bar];
 						tmin += (int) I.Values[bar];
@@ -558,6 +559,7 @@ namespace Pelvafen.Drawings
 						if ( ( prevvalue > 0 ) != ( barvalue > 0 ) )
 						{
 							lastitemx = lastitemx + barwidth;
+							prevvalue = 0;
 						}
 
 						int barY = (int) ((( barvalue > 0 ? barvalue : 0) + prevvalue) / pixscale);
