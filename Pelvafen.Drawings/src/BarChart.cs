@@ -18,7 +18,7 @@ namespace Pelvafen.Drawings
 			set
 			{
 				int calcYLabelWidth =
-					LegendWidth + YAxisLabelPadding + (int) yLabelWidth + 60;
+					LegendWidth + YAxisLabelPadding + yLabelWidth + 60;
 				width = Math.Max(value, calcYLabelWidth);
 			}
 			get
@@ -33,7 +33,7 @@ namespace Pelvafen.Drawings
 			set
 			{
 				int calcXLabelHeight =
-					(int) titleHeight + XAxisLabelPadding + (int) xLabelHeight + 50;
+					titleHeight + XAxisLabelPadding + xLabelHeight + 50;
 				height = Math.Max(value, calcXLabelHeight);
 			}
 			get
@@ -252,15 +252,15 @@ namespace Pelvafen.Drawings
 			if ( this.LegendWidth > 15 )
 			{
 				//print string "Legend :", and get the length so far
-				int legx = (int) titleSize.Height + locy;
+				int legy = (int) titleSize.Height + locy;
 
 				g.DrawString("Legend :", this.Font, new SolidBrush(TextColor),
 					new RectangleF(
 						this.Width - this.LegendWidth + locx,
-						legx,
+						legy,
 						this.LegendWidth, fontSize.Height));
 
-				legx += (int) fontSize.Height;
+				legy += (int) fontSize.Height;
 
 				//print legends
 				foreach ( LineChartItem I in Lines )
@@ -269,23 +269,23 @@ namespace Pelvafen.Drawings
 					g.DrawString(I.Name, this.Font, new SolidBrush(TextColor),
 						new RectangleF(
 						this.Width - this.LegendWidth + 15 + locx,
-						legx,
+						legy,
 						this.LegendWidth - 15, sz.Height));
 
 					//these use the chart's scale
 					g.DrawLine(new Pen(new SolidBrush(I.Color)),
 						new Point(
 							this.Width - this.LegendWidth + locx,
-							legx + (int) (sz.Height / 2)),
+							legy + (int) (sz.Height / 2)),
 						new Point(
 							this.Width - this.LegendWidth + locx + 12,
-							legx + (int) (sz.Height / 2)));
+							legy + (int) (sz.Height / 2)));
 
 					g.DrawRectangle(new Pen(new SolidBrush(this.TextColor)),
 						this.Width - this.LegendWidth + locx,
-						legx + 2, 12, (int) fontSize.Height - 3);
+						legy + 2, 12, (int) fontSize.Height - 3);
 
-					legx += (int) sz.Height;
+					legy += (int) sz.Height;
 				}
 				foreach ( BarChartBar bar in Bars )
 				{
@@ -293,7 +293,7 @@ namespace Pelvafen.Drawings
 					g.DrawString(bar.Name, this.Font, new SolidBrush(TextColor),
 						new RectangleF(
 						this.Width - this.LegendWidth + 15 + locx,
-						legx,
+						legy,
 						this.LegendWidth - 15, sz.Height));
 
 					if ( bar.UseHatchStyle )
@@ -305,7 +305,7 @@ namespace Pelvafen.Drawings
 								bar.Color
 								),
 							this.Width - this.LegendWidth + locx,
-							legx + 2, 12, (int) fontSize.Height - 3);
+							legy + 2, 12, (int) fontSize.Height - 3);
 					}
 					else
 					{
@@ -314,14 +314,14 @@ namespace Pelvafen.Drawings
 								bar.Color
 								),
 							this.Width - this.LegendWidth + locx,
-							legx + 2, 12, (int) fontSize.Height - 3);
+							legy + 2, 12, (int) fontSize.Height - 3);
 					}
 
 					g.DrawRectangle(new Pen(new SolidBrush(this.TextColor)),
 						this.Width - this.LegendWidth + locx,
-						legx + 2, 12, (int) fontSize.Height - 3);
+						legy + 2, 12, (int) fontSize.Height - 3);
 
-					legx += (int) sz.Height;
+					legy += (int) sz.Height;
 				}
 			}
 
@@ -434,16 +434,16 @@ namespace Pelvafen.Drawings
 				while ( vmax >= log10ish * 10 )
 					log10ish *= 10;
 
-				int nearest = (int) Lib.RoundToNearest(vmax, log10ish, "ceil");
-				YAxisLabelScale = (int) nearest / 10;
+				int nearest = Lib.RoundToNearest(vmax, log10ish, "ceil");
+				YAxisLabelScale = nearest / 10;
 				if ( YAxisLabelScale == 0 )
 					YAxisLabelScale = 1;
 			}
 
 
 			//base the scale on nearest multiplication
-			vmin = (int) Lib.RoundToNearest(vmin, YAxisLabelScale, "floor");
-			vmax = (int) Lib.RoundToNearest(vmax, YAxisLabelScale, "ceil");
+			vmin = Lib.RoundToNearest(vmin, YAxisLabelScale, "floor");
+			vmax = Lib.RoundToNearest(vmax, YAxisLabelScale, "ceil");
 
 			float pixscale = ((float) (vmax - vmin)) / CB.Height;
 
@@ -470,7 +470,7 @@ namespace Pelvafen.Drawings
 					this.Font, new SolidBrush(this.TextColor),
 					new RectangleF(
 						CB.X - YAxisLabelPadding - 3,
-						currheight - (float) fontSize.Height / 2,
+						currheight - fontSize.Height / 2,
 						YAxisLabelPadding,
 						fontSize.Height),
 					ylabelformat

@@ -55,17 +55,14 @@ namespace Pelvafen.Drawings
 				{
 					return null;
 				}
-				object I = null;
 				//to call it with a one parameter constructor
-				I = dType.InvokeMember(
+				return (IVectorImage) dType.InvokeMember(
 					null, //name of member to be invoked, ctor doesn't need it
 					BindingFlags.CreateInstance|BindingFlags.Instance|BindingFlags.Public,
 					null, //binder
 					null, //instance, constructor is not for an instance
 					new object[] {ds2} //args, receives dataset
 					);
-
-				return (IVectorImage) I;
 			}
 			else
 			{

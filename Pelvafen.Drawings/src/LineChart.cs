@@ -101,13 +101,13 @@ namespace Pelvafen.Drawings {
 			sf.Alignment = StringAlignment.Center;
 			var lysize = g.MeasureString(YAxisLabel, Font, mainBounds.Height, sf);
 			sf.FormatFlags = StringFormatFlags.DirectionVertical;
-			ChartLib.DrawString(g, YAxisLabel, Font, new SolidBrush(TextColor), new RectangleF(mainBounds.X, (float)mainBounds.Y, lysize.Height, (float)mainBounds.Height), sf);
+			ChartLib.DrawString(g, YAxisLabel, Font, new SolidBrush(TextColor), new RectangleF(mainBounds.X, mainBounds.Y, lysize.Height, mainBounds.Height), sf);
 			yLabelWidth = (int)lysize.Height;
 				// XAxisLabel
 			sf = new StringFormat();
 			sf.Alignment = StringAlignment.Center;
 			var lxsize = g.MeasureString(XAxisLabel, Font, mainBounds.Width, sf);
-			g.DrawString(XAxisLabel, Font, new SolidBrush(TextColor), new RectangleF(mainBounds.X, (float)mainBounds.Bottom - lxsize.Height, mainBounds.Width, lxsize.Height), sf);
+			g.DrawString(XAxisLabel, Font, new SolidBrush(TextColor), new RectangleF(mainBounds.X, mainBounds.Bottom - lxsize.Height, mainBounds.Width, lxsize.Height), sf);
 			xLabelHeight = (int)lxsize.Height;
 
 			// Now ready to draw
@@ -176,7 +176,7 @@ namespace Pelvafen.Drawings {
 			maxX = Lib.RoundToNearest(maxX, XAxisLabelScale, "ceil")+XAxisLabelScale;
 
 			// y axis
-			float pixelPerY = (float)(maxY - minY) / (float)chartRect.Height;			
+			float pixelPerY = (float)(maxY - minY) / chartRect.Height;			
 			if (pixelPerY == 0) pixelPerY = 1f;
 			sf = new StringFormat();
 			sf.Alignment = StringAlignment.Far;
@@ -208,7 +208,7 @@ namespace Pelvafen.Drawings {
 			}
 
 			// x axis
-			float pixelPerX = (float)(maxX - minX) / (float)chartRect.Width;
+			float pixelPerX = (float)(maxX - minX) / chartRect.Width;
 			if (pixelPerX == 0) pixelPerX = 1f;
 			g.DrawLine(new Pen(new SolidBrush(TextColor), 1f), new Point(chartRect.X, chartRect.Bottom), new Point(chartRect.Right, chartRect.Bottom));
 			pos = chartRect.X;
@@ -235,10 +235,10 @@ namespace Pelvafen.Drawings {
 				if (this.XAxisLabelVertical) {
 					sf = new StringFormat();
 					sf.FormatFlags = StringFormatFlags.DirectionVertical;
-					ChartLib.DrawString(g, label, Font, new SolidBrush(TextColor), new RectangleF(pos, (float)(chartRect.Bottom + 3), fSize.Height, XAxisLabelPadding), sf);					
+					ChartLib.DrawString(g, label, Font, new SolidBrush(TextColor), new RectangleF(pos, chartRect.Bottom + 3, fSize.Height, XAxisLabelPadding), sf);					
 				} else {
 					var lsize2 = g.MeasureString(label, Font, (int)(XAxisLabelScale / pixelPerX));
-					g.DrawString(label, Font, new SolidBrush(TextColor), new RectangleF(pos-(lsize2.Width/2f), (float)(chartRect.Bottom+3), lsize2.Width, lsize2.Height));
+					g.DrawString(label, Font, new SolidBrush(TextColor), new RectangleF(pos-(lsize2.Width/2f), chartRect.Bottom+3, lsize2.Width, lsize2.Height));
 				}
 				// Reset for next iteration
 				pos = chartRect.X + (int)((i - minX + XAxisLabelScale) / pixelPerX);

@@ -66,13 +66,10 @@ namespace Pelvafen.Drawings
 			fmtRange.rcPage = pageRectangle;
 
 			// formating
-			IntPtr res = IntPtr.Zero;
-			IntPtr wparam = IntPtr.Zero;
-			wparam = new IntPtr(1);
-			IntPtr lparam = IntPtr.Zero;
-			lparam = Marshal.AllocCoTaskMem(Marshal.SizeOf(fmtRange));
+			IntPtr wparam = new IntPtr(1);
+			IntPtr lparam = Marshal.AllocCoTaskMem(Marshal.SizeOf(fmtRange));
 			Marshal.StructureToPtr(fmtRange, lparam, false);
-			res = SendMessage(Handle, EM_FORMATRANGE, wparam, lparam);
+			IntPtr res = SendMessage(Handle, EM_FORMATRANGE, wparam, lparam);
 			Marshal.FreeCoTaskMem(lparam);
 			g.ReleaseHdc(hdc);
 

@@ -30,7 +30,7 @@ namespace Pelvafen
 		{
 			foreach(DoubleRange o in this)
 			{
-				if ((object) o == (object) x)
+				if (o == x)
 					return true;
 			}
 			return false;
