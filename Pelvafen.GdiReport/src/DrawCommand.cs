@@ -88,7 +88,6 @@ namespace Pelvafen.GdiReport
 
 		public override void Execute(Pelvafen.Pdf.pdfPage pg, ReportPageInfo rptPgInfo, pdfDocument pdfDoc, Graphics gph)
 		{
-			pdfColor col = new pdfColor((int)Color.R, (int)Color.G, (int)Color.B);
 			string fontRefName = "";
 			if (fontFileName != "") {
 				if (File.Exists(@"c:\Windows\Fonts\" + fontFileName)) {
@@ -111,11 +110,9 @@ namespace Pelvafen.GdiReport
 			if (Text.IndexOf("\n") >= 0) {
 				string[] lines = Text.Split('\n');
 				int y = 0;
-				int i = 0;
 
 				foreach (string txt in lines) {
 					y = chkMultiline(gph, txt, y, fontRefName, pdfDoc, pg, rptPgInfo);
-					i++;
 				}
 			} else {
 				//chekc multiline
@@ -129,7 +126,7 @@ namespace Pelvafen.GdiReport
 			if (Font.Unit ==  GraphicsUnit.Pixel) {
 				fontSize = this.getVectorValue(Font.Size);
 			}
-			pdfColor col = new pdfColor((int)Color.R, (int)Color.G, (int)Color.B);
+			pdfColor col = new pdfColor(Color.R, Color.G, Color.B);
 
 			if (checkWidth(gph, txt)) {
 				string temp = "";
@@ -166,11 +163,11 @@ namespace Pelvafen.GdiReport
 		private int getPointX(Graphics g, string txt) {
 			SizeF size = g.MeasureString(txt, Font);
 			if (Format.Alignment == StringAlignment.Center) {
-				return getVectorValue(Math.Round((Rectangle.Width - size.Width) / 2) + Rectangle.X + (float)additionalPix);
+				return getVectorValue(Math.Round((Rectangle.Width - size.Width) / 2) + Rectangle.X + additionalPix);
 			} else if (Format.Alignment == StringAlignment.Far) {
-				return getVectorValue(Math.Round(Rectangle.Width - size.Width) + Rectangle.X  - (float)additionalPix);
+				return getVectorValue(Math.Round(Rectangle.Width - size.Width) + Rectangle.X  - additionalPix);
 			} else {
-				return getVectorValue(Rectangle.X  + (float)additionalPix);
+				return getVectorValue(Rectangle.X  + additionalPix);
 			}
 		}
 
@@ -205,7 +202,7 @@ namespace Pelvafen.GdiReport
 
 		public override void Execute(Pelvafen.Pdf.pdfPage pg, ReportPageInfo rptPgInfo, pdfDocument pdfDoc, Graphics gph)
 		{
-			pdfColor col = new pdfColor((int)Color.R, (int)Color.G, (int)Color.B);
+			pdfColor col = new pdfColor(Color.R, Color.G, Color.B);
 			pg.drawLine(
 				this.getVectorValue(Point1.X), 
 				this.getVectorValue(rptPgInfo.PageSize.Height - Point1.Y), 
@@ -231,7 +228,7 @@ namespace Pelvafen.GdiReport
 		public override void Execute(Pelvafen.Pdf.pdfPage pg, ReportPageInfo rptPgInfo, pdfDocument pdfDoc, Graphics gph)
 		{
 			if (Color.A == 255) {
-				pdfColor col = new pdfColor((int)Color.R, (int)Color.G, (int)Color.B);
+				pdfColor col = new pdfColor(Color.R, Color.G, Color.B);
 				pg.drawRectangle(
 					this.getVectorValue(Rectangle.X),
 					this.getVectorValue(rptPgInfo.PageSize.Height) - this.getVectorValue(Rectangle.Y) - 1, 

@@ -117,7 +117,6 @@ namespace Pelvafen.GdiReport
 				c.Scale = scale;
 				if (!c.Cancel)
 					c.Execute(pdfPg, pageInfo, pdfDoc, gph);
-				string test = c.ToString();
 			}
 			this.currentPage++;
 			this.pagePrinted++;
@@ -132,15 +131,15 @@ namespace Pelvafen.GdiReport
 			ArrayList res = new ArrayList();
 
 			RectangleF dummy;
-			bool dummy2;
-			res.AddRange(this.PageHeader.GetDrawCommands(gph, pageInfo, new RectangleF(pageInfo.MarginBounds.X, 0, pageInfo.MarginBounds.Width, pageInfo.MarginBounds.Bottom), displaydpi, out dummy, out dummy2));
+			bool sectionHasMorePages;
+			res.AddRange(this.PageHeader.GetDrawCommands(gph, pageInfo, new RectangleF(pageInfo.MarginBounds.X, 0, pageInfo.MarginBounds.Width, pageInfo.MarginBounds.Bottom), displaydpi, out dummy, out sectionHasMorePages));
 			
 			DrawColorCommand nuCmd = new DrawColorCommand();
 			nuCmd.Color =pageInfo.PaperColor;
 			nuCmd.Rectangle = pageInfo.MarginBounds;
 			res.Add(nuCmd);
 
-			if (!dummy2) {
+			if (!sectionHasMorePages) {
 				this.PageHeader.ResetStates();
 			}
 			RectangleF nextRect;
@@ -149,8 +148,8 @@ namespace Pelvafen.GdiReport
 			morepg = hasMorePages;
 
 			//Draw Footer shit
-			res.AddRange(this.PageFooter.GetDrawCommands(gph, pageInfo, new RectangleF(pageInfo.MarginBounds.X, pageInfo.MarginBounds.Y + pageInfo.MarginBounds.Height, pageInfo.MarginBounds.Width, pageInfo.PageSize.Height - pageInfo.MarginBounds.Y - pageInfo.MarginBounds.Height), displaydpi, out dummy, out dummy2));
-			if (!dummy2)
+			res.AddRange(this.PageFooter.GetDrawCommands(gph, pageInfo, new RectangleF(pageInfo.MarginBounds.X, pageInfo.MarginBounds.Y + pageInfo.MarginBounds.Height, pageInfo.MarginBounds.Width, pageInfo.PageSize.Height - pageInfo.MarginBounds.Y - pageInfo.MarginBounds.Height), displaydpi, out dummy, out sectionHasMorePages));
+			if (!sectionHasMorePages)
 				this.PageFooter.ResetStates();
 			
 			if (this.InsertPageNumber) {

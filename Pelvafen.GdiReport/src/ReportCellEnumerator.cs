@@ -1,8 +1,3 @@
-#region
-
-
-#endregion
-
 namespace Pelvafen.GdiReport
 {
 	public class ReportCellEnumerator : EnumeratorBase

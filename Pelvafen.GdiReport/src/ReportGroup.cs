@@ -48,17 +48,17 @@ namespace Pelvafen.GdiReport
 
 		private void ReportCellFromDataTable(DataTable tbl)
 		{
-			ReportRow headerTemplateRow=new ReportRow();
+			ReportRow gridTemplateRow=new ReportRow();
 			ReportCell cellTemplate;
 			foreach (DataColumn col in tbl.Columns)
 			{
 				cellTemplate=new ReportCell();
-				headerTemplateRow.Cells.Add(cellTemplate);
+				gridTemplateRow.Cells.Add(cellTemplate);
 				cellTemplate.Name=col.ColumnName;
 				cellTemplate.SetBorders(0.3f,0.3f,0.3f,0f);
 				cellTemplate.SetMargins(2);
 			}
-			this.ReportCellFromDataTable(tbl,headerTemplateRow);
+			this.ReportCellFromDataTable(tbl,gridTemplateRow);
 		}
 
 		private void ReportCellFromDataTable(DataTable tbl,ReportRow gridTemplateRow)

@@ -48,8 +48,8 @@ namespace Pelvafen.GdiReport
 			if (!Printed)
 			{
 				#region variable prepare
-				ArrayList leftBorders = new ArrayList();
-				ArrayList rightBorders = new ArrayList();
+				ArrayList bordersToBottom = new ArrayList();
+				ArrayList bottomBorders = new ArrayList();
 				ArrayList extendedBgColors = new ArrayList();
 				float maxH = 0;
 				float curX = nextRect.X;
@@ -131,7 +131,7 @@ namespace Pelvafen.GdiReport
 							cmd.Point1 = new PointF(curX, nextRect.Y);
 							cmd.Point2 = new PointF(curX, nextRect.Y);
 							commands.Add(cmd);
-							leftBorders.Add(cmd);
+							bordersToBottom.Add(cmd);
 						}
 
 						if (c.RightBorderWidth > 0 && c.RightBorderColor != Color.Transparent) {
@@ -141,7 +141,7 @@ namespace Pelvafen.GdiReport
 							cmd.Point1 = new PointF(curX + width, nextRect.Y);
 							cmd.Point2 = new PointF(curX + width, nextRect.Y);
 							commands.Add(cmd);
-							leftBorders.Add(cmd);
+							bordersToBottom.Add(cmd);
 						}
 					}
 
@@ -162,7 +162,7 @@ namespace Pelvafen.GdiReport
 							cmd.Point1 = new PointF(curX, nextRect.Y);
 							cmd.Point2 = new PointF(nextRect.X + nextRect.Width, nextRect.Y);
 							commands.Add(cmd);
-							rightBorders.Add(cmd);
+							bottomBorders.Add(cmd);
 						}
 					}
 
@@ -172,10 +172,10 @@ namespace Pelvafen.GdiReport
 				Printed = !hasMorePages;
 				nextRect = new RectangleF(nextRect.X, nextRect.Y + maxH, nextRect.Width, Math.Max(0, nextRect.Height-maxH));
 
-				foreach (DrawLineCommand cmd in leftBorders) {
+				foreach (DrawLineCommand cmd in bordersToBottom) {
 					cmd.Point2.Y += maxH;
 				}
-				foreach (DrawLineCommand cmd in rightBorders) {
+				foreach (DrawLineCommand cmd in bottomBorders) {
 					cmd.Point1.Y += maxH;
 					cmd.Point2.Y += maxH;
 				}

@@ -159,7 +159,7 @@ namespace Pelvafen.GdiReport
 		{
 			foreach (ReportRow c in this )
 			{
-				if ( (Object)c == (Object)x )
+				if ( c == x )
 					return true;
 			}
 			return false;
