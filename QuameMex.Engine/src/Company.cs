@@ -107,10 +107,10 @@ namespace QuameMex.Engine {
             Random rgen = new Random();
             if (Employees.Count > 0 && rgen.Next(1, 100) > 50) {
                 //1 in 2 chance that we can complete an in house tool every turn
-                Tool ornew = Tool.GetRandomTool(rgen, Tools);
-                Tools.Add(ornew);
+                Tool newtool = Tool.GetRandomTool(rgen, Tools);
+                Tools.Add(newtool);
                 news.Add("The R&D team thought of an innovative tool which can increase " +
-                    ornew.Target.ToString().SplitCamelString() + "s' productivity.");
+                    newtool.Target.ToString().SplitCamelString() + "s' productivity.");
             }
             if (Employees.Count > 0 && rgen.Next(1, 100) > 65) {
                 //35 in 100 chance that we can complete an product development every turn
@@ -265,7 +265,7 @@ namespace QuameMex.Engine {
                 prj.Completed += amt;
                 //calculate credit to customer and commission to salesman, if applied
                 int diff = prj.Completed - oldcompleted;
-                int progresspay = (Int32)Math.Round((Single)diff / (Single)prj.Production * prj.ProjectValue);
+                int progresspay = (Int32)Math.Round((Single)diff / prj.Production * prj.ProjectValue);
                 if (progresspay > 0) {
                     Transaction t = new Transaction();
                     t.Amount = progresspay;
@@ -291,13 +291,13 @@ namespace QuameMex.Engine {
                 //remove the project
                 Projects.Remove(prj);
                 //first, remove all assignment
-                List<Assignment> list1 = new List<Assignment>();
+                List<Assignment> ended = new List<Assignment>();
                 foreach (Assignment asg in Assignments) {
                     if (asg.Project == prj) {
-                        list1.Add(asg);
+                        ended.Add(asg);
                     }
                 }
-                foreach (Assignment asg in list1) {
+                foreach (Assignment asg in ended) {
                     Assignments.Remove(asg);
                 }
 
@@ -377,8 +377,8 @@ namespace QuameMex.Engine {
                         standard = false;
                     }
                     //see if the office is large enough 
-                    if (this.OfficeCapacity < (Int32)Employees.Count) {
-                        Int32 dmg = (Int32)Math.Ceiling(10f * ((Int32)Employees.Count - OfficeCapacity) / OfficeCapacity);
+                    if (this.OfficeCapacity < Employees.Count) {
+                        Int32 dmg = (Int32)Math.Ceiling(10f * (Employees.Count - OfficeCapacity) / OfficeCapacity);
                         emp.Tolerence -= dmg;
                         standard = false;
                     }
@@ -404,25 +404,25 @@ namespace QuameMex.Engine {
                 //remove the employee
                 Employees.Remove(emp);
                 //also fires assignment
-                List<Assignment> list1 = new List<Assignment>();
+                List<Assignment> ended = new List<Assignment>();
                 foreach (Assignment asg in Assignments) {
                     if (asg.Employee == emp) {
-                        list1.Add(asg);
+                        ended.Add(asg);
                     }
                 }
-                foreach (Assignment asg in list1) {
+                foreach (Assignment asg in ended) {
                     Assignments.Remove(asg);
                 }
             }
             {
                 //count demotivated employee
-                Int32 i7 = 0;
+                Int32 demotivated = 0;
                 foreach (Employee emp in Employees) {
                     if (emp.Mood == Mood.Demotivated||emp.Mood==Mood.Angry) {
-                        i7 += 1;
+                        demotivated += 1;
                     }
                 }
-                if (i7 > 0) {
+                if (demotivated > 0) {
                     news.Add("Some of your employees are demotivated. Consult your HR Department to find out why.");
                 }
             }
@@ -522,13 +522,13 @@ namespace QuameMex.Engine {
         public void AbandonProject(Project p) {
             Projects.Remove(p);
             //first, remove all assignment
-            List<Assignment> list1 = new List<Assignment>();
+            List<Assignment> ended = new List<Assignment>();
             foreach (Assignment asg in Assignments) {
                 if (asg.Project == p) {
-                    list1.Add(asg);
+                    ended.Add(asg);
                 }
             }
-            foreach (Assignment asg in list1) {
+            foreach (Assignment asg in ended) {
                 Assignments.Remove(asg);
             }
             //pay 10%  project value penalty
@@ -549,13 +549,13 @@ namespace QuameMex.Engine {
             if (emp != Boss) {
                 Employees.Remove(emp);
                 //first, remove all assignment
-                List<Assignment> list1 = new List<Assignment>();
+                List<Assignment> ended = new List<Assignment>();
                 foreach (Assignment asg in Assignments) {
                     if (asg.Employee == emp) {
-                        list1.Add(asg);
+                        ended.Add(asg);
                     }
                 }
-                foreach (Assignment asg in list1) {
+                foreach (Assignment asg in ended) {
                     Assignments.Remove(asg);
                 }
                 //pay 3 months salary
@@ -610,7 +610,7 @@ namespace QuameMex.Engine {
             }
             emp.Thought = "";
             Int32 currentsalary = emp.GetExpectedSalary();
-            Single lumpsumsatis = (Single)emp.Salary / (Single)currentsalary;
+            Single lumpsumsatis = (Single)emp.Salary / currentsalary;
             if (lumpsumsatis < 1f) {
                 emp.Thought += "I should be getting $" + currentsalary + " a month! ";
             }
@@ -619,7 +619,7 @@ namespace QuameMex.Engine {
                 emp.Thought += "I have too much work to do! ";
             }
             //see if the office is large enough 
-            if (this.OfficeCapacity < (Int32)Employees.Count) {
+            if (this.OfficeCapacity < Employees.Count) {
                 emp.Thought += "My working space is too small! ";
             }
             if (emp.PrimarySkill >= 95) {
@@ -827,9 +827,9 @@ namespace QuameMex.Engine {
             Assignment result = GetProjectTechnicalLead(prj);
             if (result == null) {
                 if (emp.Position == Position.SoftwareEngineer) {
-                    List<Assignment> list1 = GetProjectTechnicalMembers(prj);
+                    List<Assignment> members = GetProjectTechnicalMembers(prj);
                     Boolean alrdy = false;
-                    foreach (Assignment asg in list1) {
+                    foreach (Assignment asg in members) {
                         if (asg.Employee == emp) {
                             alrdy = true;
                             break;
@@ -885,13 +885,13 @@ namespace QuameMex.Engine {
             String err = "";
             if (emp.Position == Position.SoftwareEngineer) {
                 Assignment tlassignment = GetProjectTechnicalLead(prj);
-                bool ispm = (tlassignment != null) && tlassignment.Employee == emp;
-                if (ispm) {
+                bool islead = (tlassignment != null) && tlassignment.Employee == emp;
+                if (islead) {
                     err = err + emp.Name + " is already the team lead.";
                 } else {
-                    List<Assignment> list1 = GetProjectTechnicalMembers(prj);
+                    List<Assignment> members = GetProjectTechnicalMembers(prj);
                     Boolean alrdy = false;
-                    foreach (Assignment asg in list1) {
+                    foreach (Assignment asg in members) {
                         if (asg.Employee == emp) {
                             alrdy = true;
                             break;
@@ -1110,28 +1110,28 @@ namespace QuameMex.Engine {
             Clients.Clear();
             foreach (SavedGame.ClientsRow cn in ds.Clients.Rows) {
                 SavedGame.ClientRow cnr = ((SavedGame.ClientRow[])ds.Client.Select("ID=" + cn.ClientID))[0];
-                Client den = new Client();
-                den.Load(cnr);
-                Clients.Add(den);
+                Client client = new Client();
+                client.Load(cnr);
+                Clients.Add(client);
             }
             Leads.Clear();
-            foreach (SavedGame.LeadsRow den in ds.Leads.Rows) {
-                SavedGame.ProjectRow denr = ((SavedGame.ProjectRow[])ds.Project.Select("ID=" + den.ProjectID))[0];
+            foreach (SavedGame.LeadsRow ld in ds.Leads.Rows) {
+                SavedGame.ProjectRow ldr = ((SavedGame.ProjectRow[])ds.Project.Select("ID=" + ld.ProjectID))[0];
                 Project prj = new Project();
-                prj.Load(denr);
+                prj.Load(ldr);
                 foreach (Employee emp in Employees) {
-                    if (emp.ID == denr.SalesmanID) {
+                    if (emp.ID == ldr.SalesmanID) {
                         prj.Salesman = emp;
                         break;
                     }
                 }
-                if (prj.Salesman.ID != denr.SalesmanID) {
-                    SavedGame.EmployeeRow[] empr1 = (SavedGame.EmployeeRow[])ds.Employee.Select("ID=" + denr.SalesmanID);
+                if (prj.Salesman.ID != ldr.SalesmanID) {
+                    SavedGame.EmployeeRow[] empr1 = (SavedGame.EmployeeRow[])ds.Employee.Select("ID=" + ldr.SalesmanID);
                     if (empr1.Length > 0) {
                         prj.Salesman.Load(empr1[0]);
                     }
                 }
-                SavedGame.ClientRow[] cnr1 = (SavedGame.ClientRow[])ds.Client.Select("ID=" + denr.ClientID);
+                SavedGame.ClientRow[] cnr1 = (SavedGame.ClientRow[])ds.Client.Select("ID=" + ldr.ClientID);
                 if (cnr1.Length > 0) {
                     SavedGame.ClientRow cnr = cnr1[0];
                     Client cn = new Client();
