@@ -133,17 +133,17 @@ namespace Pelvafen.Web
 		{
 			get
 			{
-				string return1="";
+				string query="";
 				foreach(InputSet inputSet in this.InputSets)
 				{
 					if(inputSet.Name!="")
 					{
-						if(return1!="")
-							return1+="&";
-						return1+=inputSet.Name+"="+HttpUtility.UrlEncode(page.Request[inputSet.FieldName]);
+						if(query!="")
+							query+="&";
+						query+=inputSet.Name+"="+HttpUtility.UrlEncode(page.Request[inputSet.FieldName]);
 					}
 				}
-				return return1;
+				return query;
 			}
 		}
 		#endregion
