@@ -30,7 +30,7 @@ namespace Pelvafen.Web
 			this.Value = req[this.Name];
 			if(this.Compulsary)
 			{
-				if(this.Value.ToString() =="") return this.ErrorMessage;
+				if(this.Value =="") return this.ErrorMessage;
 			}
 			return "";
 		}

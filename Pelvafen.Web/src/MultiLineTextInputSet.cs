@@ -36,7 +36,7 @@ namespace Pelvafen.Web
 			else
 			{
 				Value = req[Name];
-				if(this.Compulsary && Value.ToString().Trim()=="")
+				if(this.Compulsary && Value.Trim()=="")
 					return this.ErrorMessage;
 			}
 			return "";

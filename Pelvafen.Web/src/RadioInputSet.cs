@@ -12,7 +12,7 @@ namespace Pelvafen.Web {
 					if(j == 0)
 						outString = outString + "<tr>";
 					
-					outString = outString + "<td><input type='radio' name='" + this.Name + "' value='" + HttpUtility.HtmlAttributeEncode(itemValue) + "' " + this.Attributes + " " + (this.Value.ToString() == itemValue?"checked":"") + "> " + this.Items[itemValue] + "</td>";
+					outString = outString + "<td><input type='radio' name='" + this.Name + "' value='" + HttpUtility.HtmlAttributeEncode(itemValue) + "' " + this.Attributes + " " + (this.Value == itemValue?"checked":"") + "> " + this.Items[itemValue] + "</td>";
 					j++;
 					if(j == this.Columns){
 						outString = outString + "</tr>";
@@ -25,6 +25,6 @@ namespace Pelvafen.Web {
 		}
 
 				public string Value = "";		public string Attributes = "";		public NameValueCollection Items = new NameValueCollection();		public int Columns = 1;
-				public RadioInputSet(){			}						internal override string Receive(HttpRequest req){						if(req[Name] == null){				if(this.Compulsary) return ErrorMessage;				else return "";			}						Value = req[Name];			if(this.Compulsary && Value.ToString() == "") return ErrorMessage;			return "";					}
+				public RadioInputSet(){			}						internal override string Receive(HttpRequest req){						if(req[Name] == null){				if(this.Compulsary) return ErrorMessage;				else return "";			}						Value = req[Name];			if(this.Compulsary && Value == "") return ErrorMessage;			return "";					}
 	}
 }

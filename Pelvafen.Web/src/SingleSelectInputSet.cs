@@ -14,7 +14,7 @@ namespace Pelvafen.Web
 				html = html + "<select name='"+Name+"' "+Attributes+">";
 				foreach(string option in this.Options.Keys)
 				{
-					html = html + "<option value='"+option+"' "+((Value.ToString()==option)? "selected" : "")+">"+this.Options[option]+"</option>";
+					html = html + "<option value='"+option+"' "+((Value==option)? "selected" : "")+">"+this.Options[option]+"</option>";
 				}
 				html = html + "</select>";
 				return html;
@@ -43,7 +43,7 @@ namespace Pelvafen.Web
 			else
 			{
 				Value=req[Name];
-				if(this.Compulsary && Value.ToString()=="")
+				if(this.Compulsary && Value=="")
 					return this.ErrorMessage;
 			}
 			return "";

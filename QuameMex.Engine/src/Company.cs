@@ -363,7 +363,7 @@ namespace QuameMex.Engine {
                     //boss is not affected by wage lumpsum
                     Int32 targetwage = emp.GetExpectedSalary();
                     if (targetwage > emp.Salary) {
-                        Int32 dmg = (Int32)Math.Ceiling(10f * (targetwage - emp.Salary) / (Single)targetwage);
+                        Int32 dmg = (Int32)Math.Ceiling(10f * (targetwage - emp.Salary) / targetwage);
                         //tolerence will drop by dmg% if wage lump sum is low
                         emp.Tolerence -= dmg;
                         standard = false;
