@@ -13,8 +13,7 @@ namespace Pelvafen.Web
 			if(!File.Exists(Debug.logfile)) File.Create(logfile).Close();
 			FileStream fs = new FileStream(Debug.logfile, FileMode.Append);
 			str += Environment.NewLine;
-			char[] ary = str.ToCharArray();
-			foreach(char a in ary) fs.WriteByte((byte)a);
+			foreach(char a in str) fs.WriteByte((byte)a);
 			fs.Close();
 		}
 		

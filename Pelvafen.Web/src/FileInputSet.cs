@@ -16,9 +16,7 @@ namespace Pelvafen.Web
 		{
 			get 
 			{
-				String s = "";
-				s +=  "<input type='file' name='"+this.Name+"' "+this.Attributes+">";
-				return s;
+				return "<input type='file' name='"+this.Name+"' "+this.Attributes+">";
 			}
 		}
 		internal override string Receive(HttpRequest req)

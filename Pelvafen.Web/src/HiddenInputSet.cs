@@ -12,9 +12,7 @@ namespace Pelvafen.Web
 		{
 			get 
 			{
-				String s = "";
-				s +=  "<input type='hidden' name='"+this.Name+"' value='"+HttpUtility.HtmlAttributeEncode(this.Value)+"' "+this.Attributes+">";
-				return s;
+				return "<input type='hidden' name='"+this.Name+"' value='"+HttpUtility.HtmlAttributeEncode(this.Value)+"' "+this.Attributes+">";
 			}
 		}
 		internal override string Receive(HttpRequest req)

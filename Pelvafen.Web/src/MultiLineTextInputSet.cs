@@ -9,9 +9,7 @@ namespace Pelvafen.Web
 		{
 			get
 			{
-				string html = "";
-				html = html+"<textarea name='"+Name+"' "+Attributes+">"+HttpUtility.HtmlEncode(Value)+"</textarea>";
-				return html;
+				return "<textarea name='"+Name+"' "+Attributes+">"+HttpUtility.HtmlEncode(Value)+"</textarea>";
 			}
 		}
 		#endregion

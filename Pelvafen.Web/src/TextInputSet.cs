@@ -13,9 +13,7 @@ namespace Pelvafen.Web
 		{
 			get 
 			{
-				String s = "";
-				s +=  "<input type='"+(this.HideText?"password":"text")+"' name='"+this.Name+"' value='"+HttpUtility.HtmlAttributeEncode(this.Value)+"' "+this.Attributes+">";
-				return s;
+				return "<input type='"+(this.HideText?"password":"text")+"' name='"+this.Name+"' value='"+HttpUtility.HtmlAttributeEncode(this.Value)+"' "+this.Attributes+">";
 			}
 		}
 		internal override string Receive(HttpRequest req)
